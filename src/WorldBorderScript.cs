@@ -1,0 +1,23 @@
+using UnityEngine;
+
+public class WorldBorderScript : MonoBehaviour {
+    void Update() {
+
+    }
+
+    /// <summary>
+    /// Deals 1000 to any Killable reached through the collider's parent, its children or its
+    /// ancestors. The collider must have a parent.
+    /// </summary>
+    void OnTriggerEnter2D(Collider2D col) {
+        Killable killable = col.transform.parent.GetComponent<Killable>();
+        if(killable == null)
+            killable = col.transform.GetComponentInChildren<Killable>();
+        if(killable == null)
+            killable = col.transform.GetComponentInParent<Killable>();
+
+        if(killable != null) {
+            killable.Hit(1000);
+        }
+    }
+}
