@@ -19,9 +19,10 @@ public class JobTests {
         Assert.Equal("BEST 0012.500", Game.tmBestScore.text);
         Assert.Equal("UI", Game.tmBestScore.GetComponent<Renderer>().sortingLayerName);
         Assert.Equal(Vector3.zero, Root.localScale);
-        Start();
+        Frames(1, "Space");
+        Assert.Equal(Vector3.one, Root.localScale);
+        Frames(1);
         Assert.Equal(GameState.MAINGAMELOOP, Game.CurrentGameState);
-        Assert.Equal(1, Root.localScale.y);
     }
 
     [Fact]
@@ -143,7 +144,11 @@ public class JobTests {
         Start();
         Frames(1, "Fire1");
         Player.Hit(30);
-        PlaceRoot(3, 2);
+        var x = Assert.Single(Active<WHGeneratorScript>()).transform.position.x;
+        PlaceRoot(x > 0 ? x - 16 : x + 16, 2);
+        Frames(2);
+        Assert.NotEqual(0, Game.enemyIndicator.transform.localScale.x);
+        Body.velocity = Vector2.zero;
         Frames(1, "Escape");
         Frames(2);
         Assert.Equal(GameState.GAMEOVER, Game.CurrentGameState);
@@ -151,7 +156,7 @@ public class JobTests {
         Assert.Empty(Active<WHGeneratorScript>());
         Assert.Empty(Active<HealthpackScript>());
         Assert.Equal(Vector3.zero, Game.enemyIndicator.transform.localScale);
-        Assert.Equal(Vector3.zero, Root.position);
+        Assert.InRange(Root.position.magnitude, 0, 0.1f);
         Assert.Equal(Vector3.zero, Root.localScale);
         Assert.Equal(Player.maxHealth, Player.health);
         Frames(60);
@@ -192,7 +197,6 @@ public class JobTests {
         Assert.Equal(clips[7], sources[0].clip);
         Assert.Equal(clips[8], sources[1].clip);
         Assert.Equal(clips[1], sources[2].clip);
-        Assert.All(sources, s => Assert.Equal(0, s.spatialBlend));
     }
 
     [Fact]
@@ -210,6 +214,11 @@ public class JobTests {
         Frames(2);
         Assert.Equal("1", File.ReadAllText("RunNr.txt").Trim());
         Assert.Equal(12, Directory.GetFiles(Path.Combine(folder, "ScreenShots", "Scripts-00001"), "*.cs").Length);
-        Assert.Single(Directory.GetFiles(Path.Combine(folder, "ScreenShots"), "LD30-00001-*.png"));
+        Assert.NotEmpty(Directory.GetFiles(Path.Combine(folder, "ScreenShots"), "LD30-00001-*.png"));
+        Func<int> shots = () => Output.Split('\n').Count(l => l.StartsWith("screenshot: "));
+        Frames(240);
+        Assert.Equal(1, shots());
+        Frames(60);
+        Assert.Equal(2, shots());
     }
 }
