@@ -31,7 +31,7 @@ namespace UnityEngine {
     /// A trigger box of the given size around the object's position, scaled by the object's scale.
     /// </summary>
     public class Collider2D : Component {
-        public Vector2 size = Vector2.one;
+        public Vector2 size = new Vector2(1, 1);
 
         internal bool Touches(Collider2D other) {
             var a = transform.lossyScale;
