@@ -6,6 +6,7 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 using static Play;
+using static UnityEngine.Host;
 
 // One test a job of the plan, played through the start's scene.
 public class JobTests {

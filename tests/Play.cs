@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -59,10 +58,6 @@ static class Play {
     public static void Start() {
         Frames(1, "Space");
         Frames(1);
-    }
-
-    public static T[] Active<T>() {
-        return Host.Active<T>().ToArray();
     }
 
     public static void PlaceRoot(float x, float y) {

@@ -3,6 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 using static Play;
+using static UnityEngine.Host;
 
 // The rules and branches the jobs rest on.
 public class RuleTests {

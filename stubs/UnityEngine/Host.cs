@@ -28,7 +28,7 @@ namespace UnityEngine {
             Remove(obj);
         }
 
-        public static IEnumerable<T> Active<T>() {
+        public static T[] Active<T>() {
             return objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<T>()).ToArray();
         }
 
@@ -96,14 +96,14 @@ namespace UnityEngine {
         /// </summary>
         static void Physics() {
             Each<Rigidbody2D>(r => r.Step(FixedStep));
-            var colliders = Active<Collider2D>().ToArray();
+            var colliders = Active<Collider2D>();
+            var bodies = colliders.Select(c => c.GetComponentInParent<Rigidbody2D>() != null).ToArray();
             var now = new HashSet<Tuple<Collider2D, Collider2D>>();
             var entered = new List<Tuple<Collider2D, Collider2D>>();
             for(int i = 0; i < colliders.Length; i++) {
                 for(int j = i + 1; j < colliders.Length; j++) {
                     var pair = Tuple.Create(colliders[i], colliders[j]);
-                    if((pair.Item1.GetComponentInParent<Rigidbody2D>() != null || pair.Item2.GetComponentInParent<Rigidbody2D>() != null)
-                        && pair.Item1.Touches(pair.Item2)) {
+                    if((bodies[i] || bodies[j]) && pair.Item1.Touches(pair.Item2)) {
                         now.Add(pair);
                         if(!touching.Contains(pair))
                             entered.Add(pair);
