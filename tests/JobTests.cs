@@ -136,6 +136,14 @@ public class JobTests {
         Assert.Contains("sound: death", Output);
         Frames(60);
         Assert.Equal(GameState.WORMHOLE, Game.CurrentGameState);
+        var drifter = new GameObject();
+        var killable = drifter.AddComponent<Killable>();
+        killable.startHealth = 100;
+        drifter.AddComponent<Rigidbody2D>();
+        drifter.AddComponent<Collider2D>().size = new Vector2(1, 1);
+        drifter.transform.position = new Vector3(-40, 0, 0);
+        Frames(2);
+        Assert.False(killable.isAlive);
     }
 
     [Fact]

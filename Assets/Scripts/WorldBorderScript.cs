@@ -7,10 +7,10 @@ public class WorldBorderScript : MonoBehaviour {
 
     /// <summary>
     /// Deals 1000 to any Killable reached through the collider's parent, its children or its
-    /// ancestors. The collider must have a parent.
+    /// ancestors.
     /// </summary>
     void OnTriggerEnter2D(Collider2D col) {
-        Killable killable = col.transform.parent.GetComponent<Killable>();
+        Killable killable = col.transform.parent != null ? col.transform.parent.GetComponent<Killable>() : null;
         if(killable == null)
             killable = col.transform.GetComponentInChildren<Killable>();
         if(killable == null)
