@@ -217,12 +217,14 @@ public class JobTests {
         var scripts = Directory.CreateDirectory(Path.Combine(folder, "Assets", "Scripts")).FullName;
         foreach(var file in Directory.GetFiles(Path.Combine(repository, "Assets", "Scripts"), "*.cs"))
             File.Copy(file, Path.Combine(scripts, Path.GetFileName(file)));
+        File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.Combine(scripts, "Editor")).FullName, "Tool.cs"), "");
         Frames(1);
         Assert.Equal("0", File.ReadAllText("RunNr.txt").Trim());
         Launch(folder);
         Frames(2);
         Assert.Equal("1", File.ReadAllText("RunNr.txt").Trim());
         Assert.Equal(12, Directory.GetFiles(Path.Combine(folder, "ScreenShots", "Scripts-00001"), "*.cs").Length);
+        Assert.True(File.Exists(Path.Combine(folder, "ScreenShots", "Scripts-00001", "Editor", "Tool.cs")));
         Assert.NotEmpty(Directory.GetFiles(Path.Combine(folder, "ScreenShots"), "LD30-00001-*.png"));
         Func<int> shots = () => Output.Split('\n').Count(l => l.StartsWith("screenshot: "));
         Frames(240);

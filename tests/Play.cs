@@ -38,9 +38,6 @@ static class Play {
         folder = folder ?? Path.Combine(Path.GetDirectoryName(Records), Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(folder);
         Directory.SetCurrentDirectory(folder);
-        // Closes the files the last launch left open.
-        GC.Collect();
-        GC.WaitForPendingFinalizers();
         foreach(var type in new[] { typeof(GameControllerScript), typeof(PlayerController), typeof(AudioController) }) {
             type.GetProperty("Instance").SetValue(null, null);
         }

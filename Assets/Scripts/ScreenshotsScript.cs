@@ -16,7 +16,7 @@ public class ScreenshotsScript : MonoBehaviour {
             version = 0;
             StreamWriter w = new StreamWriter("RunNr.txt", false);
             w.WriteLine(version);
-            w.Flush();
+            w.Close();
         } else {
             StreamReader r = new StreamReader("RunNr.txt");
             // int.Parse throws if the first line is not an integer.
@@ -25,11 +25,14 @@ public class ScreenshotsScript : MonoBehaviour {
             StreamWriter w = new StreamWriter("RunNr.txt", false);
             version++;
             w.WriteLine(version);
-            w.Flush();
+            w.Close();
 
             // Later runs copy every .cs under Assets\Scripts into Scripts-NNNNN, with version 7
             // becoming 00007. The paths use Windows separators.
             Directory.CreateDirectory(".\\ScreenShots\\Scripts-" + version.ToString("d5"));
+            foreach(string dirPath in Directory.GetDirectories(".\\Assets\\Scripts\\", "*", SearchOption.AllDirectories)) {
+                Directory.CreateDirectory(dirPath.Replace(".\\Assets\\Scripts\\", ".\\ScreenShots\\Scripts-" + version.ToString("d5") + "\\"));
+            }
             foreach(string dirPath in Directory.GetFiles(".\\Assets\\Scripts\\", "*.cs", SearchOption.AllDirectories)) {
                 File.Copy(dirPath, dirPath.Replace(".\\Assets\\Scripts\\", ".\\ScreenShots\\Scripts-" + version.ToString("d5") + "\\"));
             }
