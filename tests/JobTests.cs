@@ -8,7 +8,7 @@ using Xunit;
 using static Play;
 using static UnityEngine.Host;
 
-// One test a job of the plan, played through the start's scene.
+// One test a job of the game, played through the start's scene.
 public class JobTests {
     [Fact]
     public void MenuShowsScoreAndSavedBestThenSpaceShowsThePlayer() {
